@@ -57,7 +57,7 @@ namespace Torlafen.Installer.Application.ViewModel
                     break;
 
                 case InstallDriverEvent.RegisteringDriver:
-                    State = ActionState.Finished;
+                    State = ActionState.InProgress;
                     this.SetProgressPercentage(0.9, PercentAnimation.StaticRate);
                     break;
 

@@ -32,6 +32,7 @@ namespace Torlafen.Installer.Application.ViewModel
 			this.SystemInfo = systemInfo;
 			this.Navigator = navigator;
 			this.Trace = trace;
+			this.NextPage = navigator.PeekNextPage;
 			// Manual refresh is included so that RefreshPrinters can trigger the USB enumeration
 			// on the polling timer every 1000 ms.
 			this.Printers = PrinterCollection.Builder.FromRegistry(constructors).WithTracing(trace.TraceSource).WithRefreshType(RefreshTypes.Manual | RefreshTypes.Periodic).Build();
@@ -195,12 +196,12 @@ namespace Torlafen.Installer.Application.ViewModel
 			}
 		}
 
-		internal void Start()
+		public void Start()
 		{
 			this.RefreshPolling.Start();
 		}
 
-		internal void Stop()
+		public void Stop()
 		{
 			this.RefreshPolling.Stop();
 		}
@@ -210,9 +211,15 @@ namespace Torlafen.Installer.Application.ViewModel
 			// Polling pauses while one printer is being configured. It resumes in
 			// ReturnToUsbDevices.
 			RefreshPolling.Stop();
-			// An exception here, such as an offline or non-network printer, escapes this async
-			// void handler unhandled, and polling stays stopped.
-			this.InstallingPrinter = await SetupStaticIpOverUsbViewModel.FromPrinterAsync(display.Printer, this.Constructors, this.SystemInfo, this.Navigator, this.Trace);
+			try
+			{
+				this.InstallingPrinter = await SetupStaticIpOverUsbViewModel.FromPrinterAsync(display.Printer, this.Constructors, this.SystemInfo, this.Navigator, this.Trace);
+			}
+			catch (Exception ex)
+			{
+				this.Trace.Error(ExceptionMessage.Handled(ex, "Unexpected exception when starting install."));
+				this.RefreshPolling.Start();
+			}
 		}
 
 		private void ReturnToUsbDevices(object sender, EventArgs e)

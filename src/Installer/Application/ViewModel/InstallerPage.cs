@@ -1,0 +1,12 @@
+namespace Torlafen.Installer.Application.ViewModel
+{
+	/// <summary>
+	/// The pages of the installer that the page host shows.
+	/// </summary>
+	public enum InstallerPage
+	{
+		StaticViaUsbDevices,
+		SetupStaticIpOverUsb,
+		Finish
+	}
+}
