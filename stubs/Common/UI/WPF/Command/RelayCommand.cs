@@ -1,25 +1,16 @@
 // Replacement for the maker's Torlafen.Common.UI.WPF library: a command that runs a delegate.
 using System;
-using System.Windows.Input;
+using Torlafen.Common.UI.WPF.Command.Generic;
 
 namespace Torlafen.Common.UI.WPF.Command
 {
     /// <summary>
     /// An ICommand that runs an action with the view's parameter.
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : RelayCommand<object>
     {
-        private readonly Action<object> _execute;
-
-        public RelayCommand(Action<object> execute)
+        public RelayCommand(Action<object> execute) : base(execute)
         {
-            _execute = execute;
         }
-
-        public event EventHandler CanExecuteChanged { add { } remove { } }
-
-        public bool CanExecute(object parameter) => true;
-
-        public void Execute(object parameter) => _execute(parameter);
     }
 }
