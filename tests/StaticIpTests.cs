@@ -39,6 +39,8 @@ namespace Torlafen.Tests
             device.IsOnline = false;
             await Wait.Until(() => list.InstalledPrinters.Count == 0);
             Assert.Equal(UsbPrinterInstallsStatus.AllOffline, list.InstallStatus);
+            _registry.Unplug(device);
+            await Wait.Until(() => list.InstallStatus == UsbPrinterInstallsStatus.NoneFound);
             list.Stop();
         }
 

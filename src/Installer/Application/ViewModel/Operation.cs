@@ -97,6 +97,7 @@ namespace Torlafen.Installer.Application.ViewModel
                 }
 
                 //We're resuming animation from current percentage
+                CurrentPercentAnimation?.Dispose();
                 CurrentPercentAnimation = new PercentAnimation(ProgressPercentage, value, rateCalculation);
                 CurrentPercentAnimation.Progress += (s, newValue) =>
                 {

@@ -273,8 +273,11 @@ namespace Torlafen.Installer.Application.ViewModel
 			StaticIpInput input = new StaticIpInput();
 			SetupStaticIpOverUsbViewModel installer = new SetupStaticIpOverUsbViewModel(networkPrinter, constructors, systemInfo, input, navigator, trace);
 			// This must run before the lines below, which read RecentNetworkConfig and
-			// RecentDescription. If the refresh fails and returns false, those reads throw.
-			await installer.RefreshUsbValues();
+			// RecentDescription, so a failed refresh stops here.
+			if (!await installer.RefreshUsbValues())
+			{
+				throw new PrinterException("Could not read the printer's settings over USB.");
+			}
 			installer.MacAddress = networkPrinter.NetworkSettings.MacAddressValue;
 			// An unset or broadcast IP address becomes an empty field. An unset mask or gateway
 			// falls back to this PC's own subnet mask and default gateway.

@@ -93,13 +93,13 @@ namespace Torlafen.Installer.Application.ViewModel
 		{
 			get
 			{
-				// AnyOnline wins over AllOffline. AllOffline means printers were enumerated but
+				// AnyOnline wins over AllOffline. AllOffline means USB printers were enumerated but
 				// none are shown as online.
 				if (this.InstalledPrinters.Any(p => p.IsOnline()))
 				{
 					return UsbPrinterInstallsStatus.AnyOnline;
 				}
-				if (this.Printers.GetCollection().Any())
+				if (this.MaintainedList.Any())
 				{
 					return UsbPrinterInstallsStatus.AllOffline;
 				}
@@ -114,8 +114,15 @@ namespace Torlafen.Installer.Application.ViewModel
 			await printer.WaitForStatusAsync(SystemStatus.OperatorPresent, 25000d, 1000);
 			DisplayPrinterStaticViaUsbViewModel addition = await DisplayPrinterStaticViaUsbViewModel.FromPrinterAsync(printer, this.Trace);
 			// Changes to the bound collection are dispatched to the UI thread, because this code
-			// can resume on any thread.
-			this.Interaction.Dispatch(() => this.InstalledPrinters.Add(addition));
+			// can resume on any thread. The printer is looked for again there, since another
+			// online change can add it during the waits above.
+			this.Interaction.Dispatch(() =>
+			{
+				if (!this.InstalledPrinters.Any(p => p.Printer == printer))
+				{
+					this.InstalledPrinters.Add(addition);
+				}
+			});
 			this.OnPropertyChanged(nameof(InstallStatus));
 		}
 
