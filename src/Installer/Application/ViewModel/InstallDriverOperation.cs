@@ -16,10 +16,10 @@ namespace Torlafen.Installer.Application.ViewModel
 
         public Version InstalledVersion
         {
-            get => _installedversion;
+            get => _installedVersion;
             set
             {
-                _installedversion = value;
+                _installedVersion = value;
                 OnPropertyChanged(nameof(InstalledVersion));
             }
         }
@@ -37,7 +37,7 @@ namespace Torlafen.Installer.Application.ViewModel
 
         public PrinterModel Model { get;  }
 
-        private Version _installedversion;
+        private Version _installedVersion;
         
         private InstallDriverEvent _installState;
 

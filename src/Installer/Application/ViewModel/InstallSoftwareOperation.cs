@@ -31,10 +31,10 @@ namespace Torlafen.Installer.Application.ViewModel
 
         public Version InstalledVersion 
         {
-            get => _installedversion;
+            get => _installedVersion;
             set
             {
-                _installedversion = value;
+                _installedVersion = value;
                 OnPropertyChanged(nameof(InstalledVersion));
             }
         }
@@ -63,7 +63,7 @@ namespace Torlafen.Installer.Application.ViewModel
 
         private string _errorMessage;
         
-        private Version _installedversion;
+        private Version _installedVersion;
 
         private InstallSoftwareEvent _installSoftwareEvent;
 

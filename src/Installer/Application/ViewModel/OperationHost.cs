@@ -47,10 +47,10 @@ namespace Torlafen.Installer.Application.ViewModel
         {
             get
             {
-                var totalProgress = BackingOperations.Sum ( o => o.RelativeLength );
+                var totalLength = BackingOperations.Sum ( o => o.RelativeLength );
                 // A weighted mean of the step progresses. For example, weights 1 and 3 at 1.0 and
                 // 0.5 give (1 + 1.5) / 4 = 0.625.
-                return (BackingOperations.Sum(o => o.ProgressPercentage * o.RelativeLength)) / totalProgress;
+                return (BackingOperations.Sum(o => o.ProgressPercentage * o.RelativeLength)) / totalLength;
             }
         }
 

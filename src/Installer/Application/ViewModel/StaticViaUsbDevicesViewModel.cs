@@ -19,7 +19,7 @@ namespace Torlafen.Installer.Application.ViewModel
 	/// </summary>
 	public class StaticViaUsbDevicesViewModel : ViewModelBase
 	{
-		private SetupStaticIpOverUsbViewModel _installPrinter;
+		private SetupStaticIpOverUsbViewModel _installingPrinter;
 		private IInteractionService Interaction { get; } = new Win32InteractionService();
 
 		public ObservableCollection<DisplayPrinterStaticViaUsbViewModel> InstalledPrinters { get; } = new ObservableCollection<DisplayPrinterStaticViaUsbViewModel>();
@@ -70,20 +70,20 @@ namespace Torlafen.Installer.Application.ViewModel
 		{
 			get
 			{
-				return _installPrinter;
+				return _installingPrinter;
 			}
 			set
 			{
 				// The handler is moved from the old installer to the new one, so a discarded
 				// installer cannot send this page back to the list.
-				if (_installPrinter != null)
+				if (_installingPrinter != null)
 				{
-					_installPrinter.ReturnToDevices -= this.ReturnToUsbDevices;
+					_installingPrinter.ReturnToDevices -= this.ReturnToUsbDevices;
 				}
-				_installPrinter = value;
-				if (_installPrinter != null)
+				_installingPrinter = value;
+				if (_installingPrinter != null)
 				{
-					_installPrinter.ReturnToDevices += this.ReturnToUsbDevices;
+					_installingPrinter.ReturnToDevices += this.ReturnToUsbDevices;
 				}
 				base.OnPropertyChanged(nameof(InstallingPrinter));
 			}
