@@ -25,7 +25,7 @@ namespace Torlafen.Installer.Application.ViewModel
             set
             {
                 bytesDownloaded = value;
-                OnPropertyChanged("BytesDownloaded");
+                OnPropertyChanged(nameof(BytesDownloaded));
             }
         }
 

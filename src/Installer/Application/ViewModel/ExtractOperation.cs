@@ -22,7 +22,7 @@ namespace Torlafen.Installer.Application.ViewModel
         {
         }
 
-        public long BytesTransferred => BytesTransferredByEntry.Values.ToList().Sum();
+        public long BytesTransferred => BytesTransferredByEntry.Values.Sum();
 
         public long TotalBytesToTransfer
         {
@@ -72,7 +72,7 @@ namespace Torlafen.Installer.Application.ViewModel
         public void UpdateProgress(ExtractProgress progress)
         {
             BytesTransferredByEntry[progress.EntryFileName] = progress.EntryBytesTransferred;
-            OnPropertyChanged("BytesTransferred");
+            OnPropertyChanged(nameof(BytesTransferred));
 
             // For example, entries at 300 and 200 bytes out of 1000 give 0.5.
             this.SetProgressPercentage(BytesTransferred / (double) TotalBytesToTransfer, PercentAnimation.StaticRate);

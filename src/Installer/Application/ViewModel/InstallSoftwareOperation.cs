@@ -25,7 +25,7 @@ namespace Torlafen.Installer.Application.ViewModel
             set
             {
                 _errorMessage = value;
-                OnPropertyChanged("ErrorMessage");
+                OnPropertyChanged(nameof(ErrorMessage));
             }
         }
 

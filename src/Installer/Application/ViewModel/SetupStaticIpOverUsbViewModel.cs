@@ -296,7 +296,7 @@ namespace Torlafen.Installer.Application.ViewModel
 			{
 				return null;
 			}
-			if (ip.Equals(IPAddress.Parse("255.255.255.255")))
+			if (ip.Equals(IPAddress.Broadcast))
 			{
 				return null;
 			}
@@ -402,9 +402,6 @@ namespace Torlafen.Installer.Application.ViewModel
 				return false;
 			}
 			this.Page = StaticIpViaUSBPages.SettingStaticIp;
-			IPAddress deviceIp = this.StaticIpSettings.IpAddress;
-			IPAddress subnetMask = this.StaticIpSettings.SubnetMask;
-			IPAddress gateway = this.StaticIpSettings.GatewayIp;
 			// Progress raises ProgressChanged on the context it was created on. It is created
 			// here, on the UI thread, so SetStaticState updates can bind safely.
 			Progress<SetStaticIpStates> setIpProgress = new Progress<SetStaticIpStates>();
@@ -412,7 +409,7 @@ namespace Torlafen.Installer.Application.ViewModel
 			// A new source for each attempt, so ReturnToDevicesCommand cancels only the current
 			// one.
 			this.Cancel = new CancellationTokenSource();
-			ConfigureForStaticIpAction configureIp = await ConfigureForStaticIpAction.Configure(this.UsbPrinter, this.Constructors, this.SystemInfo, deviceIp, subnetMask, gateway, this.Trace, setIpProgress, this.Cancel.Token);
+			ConfigureForStaticIpAction configureIp = await ConfigureForStaticIpAction.Configure(this.UsbPrinter, this.Constructors, this.SystemInfo, this.StaticIpSettings.IpAddress, this.StaticIpSettings.SubnetMask, this.StaticIpSettings.GatewayIp, this.Trace, setIpProgress, this.Cancel.Token);
 			if (configureIp.Success)
 			{
 				this.NetworkPrinter = configureIp.ResultPrinter;
